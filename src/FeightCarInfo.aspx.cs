@@ -27,8 +27,7 @@ public partial class FeightCarInfo : System.Web.UI.Page
         Wholesaleone.Value = string.IsNullOrEmpty(Request.Form["Wholesaleone"]) ? "1000" : Request.Form["Wholesaleone"];
         Stock.Value = string.IsNullOrEmpty(Request.Form["Stock"]) ? "1" : Request.Form["Stock"];
         comedate.Value = string.IsNullOrEmpty(Request.Form["comedate"]) ? "2010-3-2" : Request.Form["comedate"];
-        // Reads the form key "cityname", not "city", unlike the other fields.
-        city.Value = string.IsNullOrEmpty(Request.Form["cityname"]) ? "北京" : Request.Form["cityname"];
+        city.Value = string.IsNullOrEmpty(Request.Form["city"]) ? "北京" : Request.Form["city"];
         Insurance.Value = string.IsNullOrEmpty(Request.Form["Insurance"]) ? "12" : Request.Form["Insurance"];
     }
 }
