@@ -5,13 +5,15 @@ set -euo pipefail
 root=$(cd "$(dirname "$0")" && pwd)
 run=$root/.run
 need=""
-for p in mono-fastcgi-server4 mono-mcs nginx-light curl; do
+for p in mono-fastcgi-server4 mono-mcs nginx-light mariadb-server curl; do
     dpkg -s "$p" >/dev/null 2>&1 || need="$need $p"
 done
 if [ -n "$need" ]; then
     apt-get update
     DEBIAN_FRONTEND=noninteractive apt-get install -y $need
 fi
+service mariadb start
+mariadb < "$root/db/schema.sql"
 dotnet build "$root/EvreTix/EvreTix.csproj" -c Release
 
 mkdir -p "$run"
