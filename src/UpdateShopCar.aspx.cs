@@ -371,7 +371,7 @@ public partial class ShopCart_UpdateShopCar : System.Web.UI.Page
                         newCartModel.Getip = this.getIP();
                         newCartModel.AllMoney = allmoneys;
                         newCartModel.Pronum = cnums + cnums2;
-                        newCartModel.AllIntegral = cnums3;
+                        newCartModel.AllIntegral = allintegral;
                         this.ACl.Update(newCartModel);
                         Response.Write(allmoneys.ToString("F2") + "|" + rate.ToString("F2") + "|" + allintegral.ToString("F2"));
                         #endregion
@@ -467,7 +467,7 @@ public partial class ShopCart_UpdateShopCar : System.Web.UI.Page
                         case 4: curpriceusergroup = victuality; break;
                         default: break;
                     }
-                    CarProModel.Pronum = DataConverter.CLng(num);
+                    CarProModel.Pronum = DataConverter.CLng(TPcount);
                     CarProModel.AllMoney = DataConverter.CDouble(curpriceusergroup);
                     CarProModel.Shijia= DataConverter.CDouble(shijia);
                     int newcartid = CarProModel.CartID;
@@ -502,7 +502,7 @@ public partial class ShopCart_UpdateShopCar : System.Web.UI.Page
                         newCartModel.AllMoney = DataConverter.CDouble(cmoney);
                         newCartModel.Pronum = cnums;
                         this.uACl.Update(newCartModel);
-                        Response.Write(cmoney.ToString("0.00") + "|" + CarProModel.AllMoney.ToString("0.00") + "|" + buy + "0.00|" + TPcount);
+                        Response.Write(cmoney.ToString("0.00") + "|" + CarProModel.AllMoney.ToString("0.00") + "|" + buy + ".00|" + TPcount);
                         #endregion
                     }
                 }
