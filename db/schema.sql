@@ -55,13 +55,13 @@ CREATE TABLE IF NOT EXISTS CartPro (
     FarePrice varchar(255) NOT NULL DEFAULT ''
 );
 
--- 会员店铺商品, 购物车 and 购物车商品: as above. Quota has no "none" here, and Wholesalesinfo always has three parts.
+-- 会员店铺商品, 购物车 and 购物车商品: as above.
 CREATE TABLE IF NOT EXISTS UserProduct (
     ID int AUTO_INCREMENT PRIMARY KEY,
-    Quota int NOT NULL,
+    Quota int NOT NULL DEFAULT -1,
     DownQuota int NOT NULL DEFAULT 0,
     Wholesales int NOT NULL DEFAULT 0,
-    Wholesalesinfo varchar(255) NOT NULL DEFAULT ',,',
+    Wholesalesinfo varchar(255) NOT NULL DEFAULT '',
     Rateset int NOT NULL DEFAULT 2,
     Rate decimal(10,2) NOT NULL DEFAULT 0,
     FestPeriod varchar(64) NOT NULL DEFAULT '',
@@ -99,7 +99,7 @@ CREATE TABLE IF NOT EXISTS Scheme (
     BindID int NOT NULL
 );
 
--- Its tiers: from SINum items on, SIAgio per cent of the price is paid, counted in whole tens (80: 8折).
+-- Its tiers: from SINum items on, SIAgio per cent of the price is paid (85: 8.5折).
 CREATE TABLE IF NOT EXISTS SchemeInfo (
     ID int AUTO_INCREMENT PRIMARY KEY,
     SchemeID int NOT NULL,

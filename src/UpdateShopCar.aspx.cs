@@ -40,7 +40,7 @@ public partial class ShopCart_UpdateShopCar : System.Web.UI.Page
             #region 普通会员修改
             int cid = DataConverter.CLng(Request.QueryString["cid"]);
             int num = DataConverter.CLng(Request.QueryString["num"]);
-            string OrderNo = System.Web.HttpContext.Current.Request.Cookies["Shopby"]["OrderNo"].ToString();
+            string OrderNo = System.Web.HttpContext.Current.Request.Cookies["Shopby"]?["OrderNo"]?.ToString();
 
             DataTable dt = this.ACl.FondCartno(OrderNo);
             if (dt.Rows.Count > 0)
@@ -62,9 +62,9 @@ public partial class ShopCart_UpdateShopCar : System.Web.UI.Page
                     {
                         shijia = proModel.PointVal;
                     }
-                    if (proModel == null || prolist.Trim() == "")
+                    if (proModel == null || prolist == null || prolist.Trim() == "")
                     {
-                        if (proModel.Quota < num)
+                        if (proModel.Quota < num && proModel.Quota != -1)
                         {
                             if (proModel.Quota != -1)
                             {
@@ -153,7 +153,7 @@ public partial class ShopCart_UpdateShopCar : System.Web.UI.Page
                             shijia = shijia + GetShiPrice(prolist);
                         }
                     }
-                    string buy = shijia.ToString();
+                    string buy = shijia.ToString("0.00");
                     shijia = shijia - (shijia * (proModel.Recommend / 100d));
 
                     double tmoney = (shijia * TPcount);
@@ -280,7 +280,7 @@ public partial class ShopCart_UpdateShopCar : System.Web.UI.Page
                             postfree = postfree + ue + "$" + ul + "$" + ur;
                         }
 
-                        Response.Write(newCartModel.AllMoney.ToString("0.00") + "|" + newmovenyequipmoney + "|" + buy + ".00|" + TPcount + "|" + allintegral.ToString("0.00") + "|" + postfree);
+                        Response.Write(newCartModel.AllMoney.ToString("0.00") + "|" + newmovenyequipmoney + "|" + buy + "|" + TPcount + "|" + allintegral.ToString("0.00") + "|" + postfree);
                         #endregion
                     }
                 }
@@ -292,7 +292,7 @@ public partial class ShopCart_UpdateShopCar : System.Web.UI.Page
             #region 购物车修改
             int cid = DataConverter.CLng(Request.QueryString["cid"]);
             int num = DataConverter.CLng(Request.QueryString["num"]);
-            string OrderNo = System.Web.HttpContext.Current.Request.Cookies["Shopby"]["OrderNo"].ToString();
+            string OrderNo = System.Web.HttpContext.Current.Request.Cookies["Shopby"]?["OrderNo"]?.ToString();
 
             DataTable dt = this.ACl.FondCartno(OrderNo);
             if (dt.Rows.Count > 0)
@@ -385,7 +385,7 @@ public partial class ShopCart_UpdateShopCar : System.Web.UI.Page
             #region 检查,从会员购物车更新商品数量
             int cid = DataConverter.CLng(Request.QueryString["cid"]);
             int num = DataConverter.CLng(Request.QueryString["num"]);
-            string OrderNo = System.Web.HttpContext.Current.Request.Cookies["Shopby"]["OrderNo"].ToString();
+            string OrderNo = System.Web.HttpContext.Current.Request.Cookies["Shopby"]?["OrderNo"]?.ToString();
 
             DataTable dt = this.uACl.FondCartno(OrderNo);
             if (dt.Rows.Count > 0)
@@ -400,7 +400,7 @@ public partial class ShopCart_UpdateShopCar : System.Web.UI.Page
                     double wPro1 = 0, wPro2 = 0, wPro3 = 0;
                     int TPcount = 0;
 
-                    if (proModel.Quota < num)
+                    if (proModel.Quota < num && proModel.Quota != -1)
                     {
                         TPcount = proModel.Quota;
                     }
@@ -421,8 +421,8 @@ public partial class ShopCart_UpdateShopCar : System.Web.UI.Page
 
                     string[] wi = Wholesalesinfo.Split(',');
                     string wnum = wi[0];//批发用户数量
-                    string wpri = wi[1];//批发用户价格
-                    string wdis = wi[2];//批发用户折扣
+                    string wpri = wi.Length > 1 ? wi[1] : "";//批发用户价格
+                    string wdis = wi.Length > 2 ? wi[2] : "";//批发用户折扣
                     string[] Nums = wnum.Split('|');
                     string[] Pris = wpri.Split('|');
                     string[] DisCounts = wdis.Split('|');
@@ -455,7 +455,7 @@ public partial class ShopCart_UpdateShopCar : System.Web.UI.Page
                             shijia = DataConverter.CDecimal(DisCounts[1]);
                         }
                     }
-                    string buy = shijia.ToString();
+                    string buy = shijia.ToString("0.00");
                     decimal victuality = shijia * TPcount;
                     int Rateset = proModel.Rateset;
                     decimal Rate = proModel.Rate;
@@ -502,7 +502,7 @@ public partial class ShopCart_UpdateShopCar : System.Web.UI.Page
                         newCartModel.AllMoney = DataConverter.CDouble(cmoney);
                         newCartModel.Pronum = cnums;
                         this.uACl.Update(newCartModel);
-                        Response.Write(cmoney.ToString("0.00") + "|" + CarProModel.AllMoney.ToString("0.00") + "|" + buy + ".00|" + TPcount);
+                        Response.Write(cmoney.ToString("0.00") + "|" + CarProModel.AllMoney.ToString("0.00") + "|" + buy + "|" + TPcount);
                         #endregion
                     }
                 }
@@ -563,7 +563,7 @@ public partial class ShopCart_UpdateShopCar : System.Web.UI.Page
         {
             zhe = DataConverter.CLng(cc.Rows[0]["SIAgio"].ToString());
         }
-        return (zhe / 10).ToString();
+        return (zhe / 10d).ToString();
     }
     #region
     /// <summary>

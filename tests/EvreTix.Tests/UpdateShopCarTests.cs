@@ -58,6 +58,16 @@ namespace EvreTix.Tests
             Assert.Equal("6|490", Db.Row("SELECT Pronum, AllMoney FROM UserCart WHERE id=@0", cart));
         }
 
+        [Fact]
+        public async Task Usercart_NoQuotaAndNoWholesaleTiers_TakeTheQuantityAsked()
+        {
+            int cart = Db.NewCart("UserCart", out string orderNo);
+            int product = Db.Run("INSERT INTO UserProduct (Quota, LinPrice, Wholesalesinfo) VALUES (-1, 100, '')");
+            int line = Db.Run("INSERT INTO UserCartPro (CartID, ProID) VALUES (@0, @1)", cart, product);
+
+            Assert.Equal("300.00|300.00|100.00|3", await Site.Cart("menu=usercart&cid=" + line + "&num=3", orderNo));
+        }
+
         [Theory]
         [InlineData("", 0, 0, "", 0, false, "100.00")]             // list price
         [InlineData("-1|1", 0, 0, "", 0, false, "80.00")]          // festival price inside FestPeriod
@@ -99,6 +109,7 @@ namespace EvreTix.Tests
         [InlineData(5, -1, 8, "5")]   // no more than Quota
         [InlineData(10, 3, 1, "3")]   // no fewer than DownQuota
         [InlineData(-1, -1, 8, "8")]  // -1: no limit
+        [InlineData(-1, 3, 1, "3")]   // no most, still no fewer than DownQuota
         public async Task Update_KeepsTheQuantityWithinQuotaAndDownQuota(int quota, int downQuota, int num, string count)
         {
             (int line, _, string orderNo) = CartLine("LinPrice=100, Quota=" + quota + ", DownQuota=" + downQuota);
@@ -121,7 +132,7 @@ namespace EvreTix.Tests
         }
 
         [Theory]
-        [InlineData(false, 5, "400.00")]  // the product's own scheme, its best tier reached: 8折
+        [InlineData(false, 5, "425.00")]  // the product's own scheme, its best tier reached: 8.5折
         [InlineData(true, 2, "180.00")]   // none of its own: its model's scheme, 9折
         [InlineData(false, 1, "100.00")]  // no tier reached
         public async Task Update_TakesTheSchemeDiscount(bool byModel, int num, string lineTotal)
@@ -129,7 +140,7 @@ namespace EvreTix.Tests
             (int line, int product, string orderNo) = CartLine("LinPrice=100");
             Db.Run("UPDATE Product SET ModelID=@0 WHERE ID=@1", 2000000000 - product, product);
             int scheme = Db.Run("INSERT INTO Scheme (BindID) VALUES (@0)", byModel ? 2000000000 - product : product);
-            Db.Run("INSERT INTO SchemeInfo (SchemeID, SINum, SIAgio) VALUES (@0, 2, 90), (@0, 5, 80)", scheme);
+            Db.Run("INSERT INTO SchemeInfo (SchemeID, SINum, SIAgio) VALUES (@0, 2, 90), (@0, 5, 85)", scheme);
 
             string body = await Site.Cart("menu=update&cid=" + line + "&num=" + num + "&prolist=", orderNo);
 
@@ -141,7 +152,8 @@ namespace EvreTix.Tests
         {
             (int line, _, string orderNo) = CartLine("LinPrice=100");
 
-            string body = await Site.Cart("menu=update&cid=" + line + "&num=10&prolist=", orderNo);
+            // No prolist at all: as an empty one.
+            string body = await Site.Cart("menu=update&cid=" + line + "&num=10", orderNo);
 
             Assert.Equal("0", body.Split('|')[5]);
         }
