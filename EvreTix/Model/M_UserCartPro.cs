@@ -1,15 +1,9 @@
 namespace EvreTix.Model
 {
     /// <summary>
-    /// 会员店铺购物车商品
+    /// 会员店铺购物车商品：与购物车商品同样的成员
     /// </summary>
-    public class M_UserCartPro
+    public class M_UserCartPro : M_CartPro
     {
-        public int ID { get; set; }
-        public int CartID { get; set; }
-        public int ProID { get; set; }
-        public int Pronum { get; set; }
-        public double Shijia { get; set; }
-        public double AllMoney { get; set; }
     }
 }
