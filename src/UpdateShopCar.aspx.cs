@@ -20,14 +20,14 @@ public partial class ShopCart_UpdateShopCar : System.Web.UI.Page
 
     protected B_Product bll = new B_Product();
     protected B_User buser = new B_User();
-    protected B_CartPro Cll = new B_CartPro();
-    protected B_Cart ACl = new B_Cart();
+    protected B_CartPro bcartpro = new B_CartPro();
+    protected B_Cart bcart = new B_Cart();
     protected B_CartPros bpro = new B_CartPros();
     protected XmlDocument objXmlDoc = new XmlDocument();
     protected DataSet fileset = new DataSet();
     protected B_UserProduct ubll = new B_UserProduct();
-    protected B_UserCartPro uCll = new B_UserCartPro();
-    protected B_UserCart uACl = new B_UserCart();
+    protected B_UserCartPro busercartpro = new B_UserCartPro();
+    protected B_UserCart busercart = new B_UserCart();
     protected string filename;
     protected DataTable infotable;
     protected M_CartPros M_CPs = new M_CartPros();
@@ -42,18 +42,18 @@ public partial class ShopCart_UpdateShopCar : System.Web.UI.Page
             int num = DataConverter.CLng(Request.QueryString["num"]);
             string OrderNo = System.Web.HttpContext.Current.Request.Cookies["Shopby"]?["OrderNo"]?.ToString();
 
-            DataTable dt = this.ACl.FondCartno(OrderNo);
+            DataTable dt = this.bcart.FindCartno(OrderNo);
             if (dt.Rows.Count > 0)
             {
-                int Idd = DataConverter.CLng(dt.Rows[0]["id"]);
-                M_CartPro CarProModel = this.Cll.GetCartProByid(cid);
-                M_Product proModel = this.bll.GetproductByid(CarProModel.ProID);
+                int cartid = DataConverter.CLng(dt.Rows[0]["id"]);
+                M_CartPro CartProModel = this.bcartpro.GetCartProByid(cid);
+                M_Product proModel = this.bll.GetproductByid(CartProModel.ProID);
 
                 string prolist = Request.QueryString["prolist"];  
-                if (proModel != null && CarProModel.CartID == Idd)
+                if (proModel != null && CartProModel.CartID == cartid)
                 {
                     //商品页立即购买，新加商品，价格计算
-                    double rate = 0, shijia = 0, wPro1 = 0, wPro2 = 0, wPro3 = 0;
+                    double ratemoney = 0, shijia = 0, wPro1 = 0, wPro2 = 0, wPro3 = 0;
                     int TPcount = num;
                     #region 计算价格
 
@@ -82,34 +82,34 @@ public partial class ShopCart_UpdateShopCar : System.Web.UI.Page
                         string Wholesalesinfo = proModel.Wholesalesinfo;
                         string[] wi = Wholesalesinfo.Split(',');
 
-                        string wnum = "", wpri = "", wdis = "";
+                        string wtier1 = "", wtier2 = "", wtier3 = "";
                         if (wi != null && wi.Length > 0)
                         {
-                            wnum = wi[0];
+                            wtier1 = wi[0];
                         }
                         if (wi != null && wi.Length > 1)
                         {
-                            wpri = wi[1];
+                            wtier2 = wi[1];
                         }
                         if (wi != null && wi.Length > 2)
                         {
-                            wdis = wi[2];
+                            wtier3 = wi[2];
                         }
 
-                        string[] Nums = wnum.Split('|');
-                        string[] Pris = wpri.Split('|');
-                        string[] DisCounts = wdis.Split('|');
-                        if (Nums != null && Nums.Length > 0)
+                        string[] Tier1 = wtier1.Split('|');
+                        string[] Tier2 = wtier2.Split('|');
+                        string[] Tier3 = wtier3.Split('|');
+                        if (Tier1 != null && Tier1.Length > 0)
                         {
-                            wPro1 = DataConverter.CDouble(Nums[0]);
+                            wPro1 = DataConverter.CDouble(Tier1[0]);
                         }
-                        if (Pris != null && Pris.Length > 0)
+                        if (Tier2 != null && Tier2.Length > 0)
                         {
-                            wPro2 = DataConverter.CDouble(Pris[0]);
+                            wPro2 = DataConverter.CDouble(Tier2[0]);
                         }
-                        if (DisCounts != null && DisCounts.Length > 0)
+                        if (Tier3 != null && Tier3.Length > 0)
                         {
-                            wPro3 = DataConverter.CDouble(DisCounts[0]);
+                            wPro3 = DataConverter.CDouble(Tier3[0]);
                         }
                         if (Wholesales == 1)
                         {
@@ -123,17 +123,17 @@ public partial class ShopCart_UpdateShopCar : System.Web.UI.Page
                                     }
                                     else
                                     {
-                                        shijia = DataConverter.CDouble(Nums[1]);
+                                        shijia = DataConverter.CDouble(Tier1[1]);
                                     }
                                 }
                                 else
                                 {
-                                    shijia = DataConverter.CDouble(Pris[1]);
+                                    shijia = DataConverter.CDouble(Tier2[1]);
                                 }
                             }
                             else
                             {
-                                shijia = DataConverter.CDouble(DisCounts[1]);
+                                shijia = DataConverter.CDouble(Tier3[1]);
                             }
                         }
                     }
@@ -161,22 +161,22 @@ public partial class ShopCart_UpdateShopCar : System.Web.UI.Page
                     double Rate = proModel.Rate;
                     switch (Rateset)
                     {
-                        case 1: rate = tmoney - (tmoney * (Rate / 100)); break;
-                        case 2: rate = tmoney; break;
-                        case 3: rate = tmoney + (tmoney * (Rate / 100)); break;
-                        case 4: rate = tmoney; break;
+                        case 1: ratemoney = tmoney - (tmoney * (Rate / 100)); break;
+                        case 2: ratemoney = tmoney; break;
+                        case 3: ratemoney = tmoney + (tmoney * (Rate / 100)); break;
+                        case 4: ratemoney = tmoney; break;
                         default: break;
                     }
                     #endregion
-                    CarProModel.Pronum = TPcount;
-                    CarProModel.Shijia = DataConverter.CDouble(shijia);
-                    CarProModel.AllMoney = DataConverter.CDouble(rate);
-                    M_CPs.CartID = CarProModel.CartID;
-                    int newcartid = CarProModel.CartID;
-                    Cll.Update(CarProModel);
+                    CartProModel.Pronum = TPcount;
+                    CartProModel.Shijia = DataConverter.CDouble(shijia);
+                    CartProModel.AllMoney = DataConverter.CDouble(ratemoney);
+                    M_CPs.CartID = CartProModel.CartID;
+                    int newcartid = CartProModel.CartID;
+                    bcartpro.Update(CartProModel);
                     bpro.GetSumAllMoney(M_CPs);
-                    M_Cart oldCartModel = this.ACl.GetCartByid(newcartid);
-                    DataTable chanp = bpro.GetCartProCartID(Idd);
+                    M_Cart oldCartModel = this.bcart.GetCartByid(newcartid);
+                    DataTable chanp = bpro.GetCartProCartID(cartid);
 
                     M_Cart newCartModel = new M_Cart();
 
@@ -184,7 +184,7 @@ public partial class ShopCart_UpdateShopCar : System.Web.UI.Page
                     {
                         #region 重新计算金额件数及整单积分和购物车更新
 
-                        DataTable dtcp = bpro.GetCartProCartID(Idd, 3);
+                        DataTable dtcp = bpro.GetCartProCartID(cartid, 3);
                         double allintegral = 0;
                         foreach (DataRow dr in dtcp.Rows)
                         {
@@ -205,32 +205,32 @@ public partial class ShopCart_UpdateShopCar : System.Web.UI.Page
                         newCartModel.Getip = this.getIP();
 
                         newCartModel.AllIntegral = allintegral;
-                        this.ACl.Update(newCartModel);
+                        this.bcart.Update(newCartModel);
                         double newrate = DataConverter.CDouble(proModel.Rate);
                         double newradio = 0.01;
-                        double newrateprice = Math.Round((CarProModel.Shijia * CarProModel.Pronum + (CarProModel.Shijia * CarProModel.Pronum) * newrate * newradio), 2);
+                        double newrateprice = Math.Round((CartProModel.Shijia * CartProModel.Pronum + (CartProModel.Shijia * CartProModel.Pronum) * newrate * newradio), 2);
                         if (proModel.ProClass == 3)
                         {
-                            newrateprice = CarProModel.Shijia * CarProModel.Pronum;
+                            newrateprice = CartProModel.Shijia * CartProModel.Pronum;
                         }
-                        double schemenum = double.Parse(getproscheme(CarProModel.ID.ToString()));
+                        double schemenum = double.Parse(getproscheme(CartProModel.ID.ToString()));
                         if (schemenum > 0)
                         {
                             newrateprice = newrateprice * schemenum * 0.1;
                         }
-                        string newmovenyequipmoney = newrateprice.ToString();
-                        if (newmovenyequipmoney.IndexOf(".") == -1) { newmovenyequipmoney = newmovenyequipmoney + ".00"; }
+                        string newratepricetext = newrateprice.ToString();
+                        if (newratepricetext.IndexOf(".") == -1) { newratepricetext = newratepricetext + ".00"; }
                         if (dt.Rows.Count >= 1)
                         {
                             //计算快递费用
-                            DataTable dtt = this.Cll.Sel("CartID=" + Idd, "");
+                            DataTable dtt = this.bcartpro.Sel("CartID=" + cartid, "");
 
                             for (int k = 0; k <= dtt.Rows.Count - 1; k++)
                             {
                                 if (dtt.Rows[k]["FarePrice"].ToString() != "")
                                 {
-                                    string Wholesale = dtt.Rows[k]["FarePrice"].ToString();
-                                    string[] vlPri = Wholesale.Split(',');
+                                    string fareprice = dtt.Rows[k]["FarePrice"].ToString();
+                                    string[] vlPri = fareprice.Split(',');
                                     string[] Pps = vlPri[0].Split('|');
                                     string[] Pps1 = vlPri[1].Split('|');
                                     string[] Pps2 = vlPri[2].Split('|');
@@ -251,20 +251,20 @@ public partial class ShopCart_UpdateShopCar : System.Web.UI.Page
                         }
                         XmlDocument myxmldoc; myxmldoc = new XmlDocument(); string mypath = Server.MapPath("/config/FreePost.xml"); myxmldoc.Load(mypath);
                         XmlNode myxmlXMLNode = myxmldoc.SelectSingleNode("FreePostConfig/FreeShop");
-                        int mynum = DataConverter.CLng(myxmlXMLNode.Attributes["num"].Value);
+                        int freenum = DataConverter.CLng(myxmlXMLNode.Attributes["num"].Value);
                         //购物车表 读取每个产品数量
-                        int aa = 0;
-                        if (mynum >= 1)
+                        int pronums = 0;
+                        if (freenum >= 1)
                         {
                             B_CartPro mycart = new B_CartPro();
                             System.Data.DataTable mydt = new System.Data.DataTable();
-                            mydt = mycart.Sel("CartID=" + Idd, "");
+                            mydt = mycart.Sel("CartID=" + cartid, "");
                             for (int i = 0; i < mydt.Rows.Count; i++)
                             {
-                                aa += DataConverter.CLng((mydt.Rows[i]["ProNum"]));
+                                pronums += DataConverter.CLng((mydt.Rows[i]["ProNum"]));
                             }
                             //数量to大于设置参数 则免邮费
-                            if (mydt.Rows.Count >= mynum || aa >= mynum)
+                            if (mydt.Rows.Count >= freenum || pronums >= freenum)
                             {
                                 ue = 0;
                                 ul = 0;
@@ -280,7 +280,7 @@ public partial class ShopCart_UpdateShopCar : System.Web.UI.Page
                             postfree = postfree + ue + "$" + ul + "$" + ur;
                         }
 
-                        Response.Write(newCartModel.AllMoney.ToString("0.00") + "|" + newmovenyequipmoney + "|" + buy + "|" + TPcount + "|" + allintegral.ToString("0.00") + "|" + postfree);
+                        Response.Write(newCartModel.AllMoney.ToString("0.00") + "|" + newratepricetext + "|" + buy + "|" + TPcount + "|" + allintegral.ToString("0.00") + "|" + postfree);
                         #endregion
                     }
                 }
@@ -294,14 +294,14 @@ public partial class ShopCart_UpdateShopCar : System.Web.UI.Page
             int num = DataConverter.CLng(Request.QueryString["num"]);
             string OrderNo = System.Web.HttpContext.Current.Request.Cookies["Shopby"]?["OrderNo"]?.ToString();
 
-            DataTable dt = this.ACl.FondCartno(OrderNo);
+            DataTable dt = this.bcart.FindCartno(OrderNo);
             if (dt.Rows.Count > 0)
             {
-                int Idd = DataConverter.CLng(dt.Rows[0]["id"]);
-                M_CartPro CarProModel = this.Cll.GetCartProByid(cid);
-                M_Product proModel = this.bll.GetproductByid(CarProModel.ProID);
+                int cartid = DataConverter.CLng(dt.Rows[0]["id"]);
+                M_CartPro CartProModel = this.bcartpro.GetCartProByid(cid);
+                M_Product proModel = this.bll.GetproductByid(CartProModel.ProID);
 
-                if (proModel != null && CarProModel.CartID == Idd)
+                if (proModel != null && CartProModel.CartID == cartid)
                 {
                     //商品页立即购买，新加商品，价格计算
                     double shijia = 0;
@@ -316,26 +316,26 @@ public partial class ShopCart_UpdateShopCar : System.Web.UI.Page
                     double tmoney = (shijia * TPcount);
                     int Rateset = proModel.Rateset;
                     double Rate = proModel.Rate;
-                    double rate = 0;
+                    double ratemoney = 0;
                     switch (Rateset)
                     {
-                        case 1: rate = tmoney - (tmoney * (Rate / 100)); break;
-                        case 2: rate = tmoney; break;
-                        case 3: rate = tmoney + (tmoney * (Rate / 100)); break;
-                        case 4: rate = tmoney; break;
+                        case 1: ratemoney = tmoney - (tmoney * (Rate / 100)); break;
+                        case 2: ratemoney = tmoney; break;
+                        case 3: ratemoney = tmoney + (tmoney * (Rate / 100)); break;
+                        case 4: ratemoney = tmoney; break;
                         default: break;
                     }
-                    CarProModel.Pronum = DataConverter.CLng(num);
-                    CarProModel.Shijia = DataConverter.CDouble(shijia);
-                    CarProModel.AllMoney = DataConverter.CDouble(rate);
-                    int newcartid = CarProModel.CartID;
-                    Cll.Update(CarProModel);
+                    CartProModel.Pronum = DataConverter.CLng(num);
+                    CartProModel.Shijia = DataConverter.CDouble(shijia);
+                    CartProModel.AllMoney = DataConverter.CDouble(ratemoney);
+                    int newcartid = CartProModel.CartID;
+                    bcartpro.Update(CartProModel);
                     #endregion
-                    M_Cart oldCartModel = this.ACl.GetCartByid(newcartid);
+                    M_Cart oldCartModel = this.bcart.GetCartByid(newcartid);
 
-                    DataTable chanp = bpro.GetCartProCartID(Idd, 1);
-                    DataTable chanp2 = bpro.GetCartProCartID(Idd, 2);
-                    DataTable dtcp = bpro.GetCartProCartID(Idd, 3);
+                    DataTable chanp = bpro.GetCartProCartID(cartid, 1);
+                    DataTable chanp2 = bpro.GetCartProCartID(cartid, 2);
+                    DataTable dtcp = bpro.GetCartProCartID(cartid, 3);
                     
                     if (chanp != null)
                     {
@@ -372,8 +372,8 @@ public partial class ShopCart_UpdateShopCar : System.Web.UI.Page
                         newCartModel.AllMoney = allmoneys;
                         newCartModel.Pronum = cnums + cnums2;
                         newCartModel.AllIntegral = allintegral;
-                        this.ACl.Update(newCartModel);
-                        Response.Write(allmoneys.ToString("F2") + "|" + rate.ToString("F2") + "|" + allintegral.ToString("F2"));
+                        this.bcart.Update(newCartModel);
+                        Response.Write(allmoneys.ToString("F2") + "|" + ratemoney.ToString("F2") + "|" + allintegral.ToString("F2"));
                         #endregion
                     }
                 }
@@ -387,14 +387,14 @@ public partial class ShopCart_UpdateShopCar : System.Web.UI.Page
             int num = DataConverter.CLng(Request.QueryString["num"]);
             string OrderNo = System.Web.HttpContext.Current.Request.Cookies["Shopby"]?["OrderNo"]?.ToString();
 
-            DataTable dt = this.uACl.FondCartno(OrderNo);
+            DataTable dt = this.busercart.FindCartno(OrderNo);
             if (dt.Rows.Count > 0)
             {
-                int Idd = DataConverter.CLng(dt.Rows[0]["id"]);
-                M_UserCartPro CarProModel = this.uCll.GetCartProByid(cid);
-                M_UserProduct proModel = this.ubll.GetproductByid(CarProModel.ProID);
+                int cartid = DataConverter.CLng(dt.Rows[0]["id"]);
+                M_UserCartPro CartProModel = this.busercartpro.GetCartProByid(cid);
+                M_UserProduct proModel = this.ubll.GetproductByid(CartProModel.ProID);
                 
-                if (proModel != null && CarProModel.CartID == Idd)
+                if (proModel != null && CartProModel.CartID == cartid)
                 {
                     //商品页立即购买，新加商品，价格计算
                     double wPro1 = 0, wPro2 = 0, wPro3 = 0;
@@ -420,15 +420,15 @@ public partial class ShopCart_UpdateShopCar : System.Web.UI.Page
 
 
                     string[] wi = Wholesalesinfo.Split(',');
-                    string wnum = wi[0];//批发用户数量
-                    string wpri = wi.Length > 1 ? wi[1] : "";//批发用户价格
-                    string wdis = wi.Length > 2 ? wi[2] : "";//批发用户折扣
-                    string[] Nums = wnum.Split('|');
-                    string[] Pris = wpri.Split('|');
-                    string[] DisCounts = wdis.Split('|');
-                    wPro1 = DataConverter.CDouble(Nums[0]);
-                    wPro2 = DataConverter.CDouble(Pris[0]);
-                    wPro3 = DataConverter.CDouble(DisCounts[0]);
+                    string wtier1 = wi[0];//批发第一档：数量|价格
+                    string wtier2 = wi.Length > 1 ? wi[1] : "";//批发第二档：数量|价格
+                    string wtier3 = wi.Length > 2 ? wi[2] : "";//批发第三档：数量|价格
+                    string[] Tier1 = wtier1.Split('|');
+                    string[] Tier2 = wtier2.Split('|');
+                    string[] Tier3 = wtier3.Split('|');
+                    wPro1 = DataConverter.CDouble(Tier1[0]);
+                    wPro2 = DataConverter.CDouble(Tier2[0]);
+                    wPro3 = DataConverter.CDouble(Tier3[0]);
 
                     if (Wholesales == 1)
                     {
@@ -442,38 +442,38 @@ public partial class ShopCart_UpdateShopCar : System.Web.UI.Page
                                 }
                                 else
                                 {
-                                    shijia = DataConverter.CDecimal(Nums[1]);
+                                    shijia = DataConverter.CDecimal(Tier1[1]);
                                 }
                             }
                             else
                             {
-                                shijia = DataConverter.CDecimal(Pris[1]);
+                                shijia = DataConverter.CDecimal(Tier2[1]);
                             }
                         }
                         else
                         {
-                            shijia = DataConverter.CDecimal(DisCounts[1]);
+                            shijia = DataConverter.CDecimal(Tier3[1]);
                         }
                     }
                     string buy = shijia.ToString("0.00");
-                    decimal victuality = shijia * TPcount;
+                    decimal tmoney = shijia * TPcount;
                     int Rateset = proModel.Rateset;
                     decimal Rate = proModel.Rate;
                     switch (Rateset)
                     {
-                        case 1: curpriceusergroup = victuality - (victuality * (Rate / 100)); break;
-                        case 2: curpriceusergroup = victuality; break;
-                        case 3: curpriceusergroup = victuality + (victuality * (Rate / 100)); break;
-                        case 4: curpriceusergroup = victuality; break;
+                        case 1: curpriceusergroup = tmoney - (tmoney * (Rate / 100)); break;
+                        case 2: curpriceusergroup = tmoney; break;
+                        case 3: curpriceusergroup = tmoney + (tmoney * (Rate / 100)); break;
+                        case 4: curpriceusergroup = tmoney; break;
                         default: break;
                     }
-                    CarProModel.Pronum = DataConverter.CLng(TPcount);
-                    CarProModel.AllMoney = DataConverter.CDouble(curpriceusergroup);
-                    CarProModel.Shijia= DataConverter.CDouble(shijia);
-                    int newcartid = CarProModel.CartID;
-                    uCll.Update(CarProModel);
-                    M_UserCart oldCartModel = this.uACl.GetCartByid(newcartid);
-                    DataTable chanp = uCll.GetCartProCartID(Idd);
+                    CartProModel.Pronum = DataConverter.CLng(TPcount);
+                    CartProModel.AllMoney = DataConverter.CDouble(curpriceusergroup);
+                    CartProModel.Shijia= DataConverter.CDouble(shijia);
+                    int newcartid = CartProModel.CartID;
+                    busercartpro.Update(CartProModel);
+                    M_UserCart oldCartModel = this.busercart.GetCartByid(newcartid);
+                    DataTable chanp = busercartpro.GetCartProCartID(cartid);
                  
                     if (chanp != null)
                     {
@@ -501,8 +501,8 @@ public partial class ShopCart_UpdateShopCar : System.Web.UI.Page
 
                         newCartModel.AllMoney = DataConverter.CDouble(cmoney);
                         newCartModel.Pronum = cnums;
-                        this.uACl.Update(newCartModel);
-                        Response.Write(cmoney.ToString("0.00") + "|" + CarProModel.AllMoney.ToString("0.00") + "|" + buy + "|" + TPcount);
+                        this.busercart.Update(newCartModel);
+                        Response.Write(cmoney.ToString("0.00") + "|" + CartProModel.AllMoney.ToString("0.00") + "|" + buy + "|" + TPcount);
                         #endregion
                     }
                 }
@@ -510,7 +510,7 @@ public partial class ShopCart_UpdateShopCar : System.Web.UI.Page
             #endregion
         }
     }
-    #region getIP函数，或许客户端的真实IP
+    #region getIP函数，获取客户端的真实IP
     public string getIP()
     {
         string result = String.Empty;
@@ -539,29 +539,29 @@ public partial class ShopCart_UpdateShopCar : System.Web.UI.Page
     public string getproscheme(string cid)
     {
         int ids = DataConverter.CLng(cid);
-        M_CartPro model = Cll.GetCartProByid(ids);
-        M_Product Dal = bll.GetproductByid(model.ProID);
-        EvreTix.BLL.B_Scheme s = new B_Scheme();
-        EvreTix.BLL.B_SchemeInfo ss = new B_SchemeInfo();
-        System.Data.DataTable cc = new System.Data.DataTable();
+        M_CartPro model = bcartpro.GetCartProByid(ids);
+        M_Product proModel = bll.GetproductByid(model.ProID);
+        EvreTix.BLL.B_Scheme bscheme = new B_Scheme();
+        EvreTix.BLL.B_SchemeInfo bschemeinfo = new B_SchemeInfo();
+        System.Data.DataTable agiolist = new System.Data.DataTable();
         int zhe = 0;
-        System.Data.DataTable dt = s.GetID(Dal.ID.ToString());
+        System.Data.DataTable dt = bscheme.GetID(proModel.ID.ToString());
         if (dt.Rows.Count > 0)
         {
-            cc = ss.SelectAgioList(dt.Rows[0]["ID"].ToString(), model.Pronum);
+            agiolist = bschemeinfo.SelectAgioList(dt.Rows[0]["ID"].ToString(), model.Pronum);
         }
         else
         {
-            dt = s.GetID(Dal.ModelID.ToString());
+            dt = bscheme.GetID(proModel.ModelID.ToString());
             if (dt.Rows.Count > 0)
             {
-                cc = ss.SelectAgioList(dt.Rows[0]["ID"].ToString(), model.Pronum);
+                agiolist = bschemeinfo.SelectAgioList(dt.Rows[0]["ID"].ToString(), model.Pronum);
             }
 
         }
-        if (cc.Rows.Count > 0)
+        if (agiolist.Rows.Count > 0)
         {
-            zhe = DataConverter.CLng(cc.Rows[0]["SIAgio"].ToString());
+            zhe = DataConverter.CLng(agiolist.Rows[0]["SIAgio"].ToString());
         }
         return (zhe / 10d).ToString();
     }
@@ -573,39 +573,39 @@ public partial class ShopCart_UpdateShopCar : System.Web.UI.Page
     /// <returns></returns>
     private double GetShiPrice(string pid)
     {
-        M_Product Dal = this.bll.GetproductByid(DataConverter.CLng(pid));
+        M_Product proModel = this.bll.GetproductByid(DataConverter.CLng(pid));
         double price = 0;
-        if (Dal != null && Dal.ID > 0)
+        if (proModel != null && proModel.ID > 0)
         {
-            string[] r = Dal.FestPeriod.Split('|');
-            price = Dal.LinPrice;
+            string[] r = proModel.FestPeriod.Split('|');
+            price = proModel.LinPrice;
             if (r != null && r.Length > 1)
             {
                 //如果处于优惠时段
-                if (DataConverter.CDate(r[0]) <= DateTime.Now && DataConverter.CDate(r[1]) >= DateTime.Now && Dal.FestlPrice > 0)
+                if (DataConverter.CDate(r[0]) <= DateTime.Now && DataConverter.CDate(r[1]) >= DateTime.Now && proModel.FestlPrice > 0)
                 {
-                    price = Dal.FestlPrice;
+                    price = proModel.FestlPrice;
                 }
                 else//判断是否符合预订的优惠方式
                 {
                     DateTime now = DateTime.Now;
-                    if (now.AddDays(Dal.bookDay) >= DataConverter.CDate(r[0]))
+                    if (now.AddDays(proModel.bookDay) >= DataConverter.CDate(r[0]))
                     {
-                        if (DateTime.Now.AddDays(Dal.bookDay) <= DataConverter.CDate(r[1]) && Dal.BookPrice > 0)
+                        if (DateTime.Now.AddDays(proModel.bookDay) <= DataConverter.CDate(r[1]) && proModel.BookPrice > 0)
                         {
-                            price = Dal.BookPrice;
+                            price = proModel.BookPrice;
                             return price;
                         }
                     }
-                    if (!string.IsNullOrEmpty(Dal.UserPrice) && this.buser.CheckLogin())
+                    if (!string.IsNullOrEmpty(proModel.UserPrice) && this.buser.CheckLogin())
                     {
-                        if (Dal.UserType == 0 && DataConverter.CDouble(Dal.UserPrice) > 0)
+                        if (proModel.UserType == 0 && DataConverter.CDouble(proModel.UserPrice) > 0)
                         {
-                            price = DataConverter.CDouble(Dal.UserPrice);
+                            price = DataConverter.CDouble(proModel.UserPrice);
                         }
                         else
                         {
-                            string[] ures = Dal.UserPrice.Split(',');
+                            string[] ures = proModel.UserPrice.Split(',');
                             if (ures != null && ures.Length > 0)
                             {
                                 for (int k = 0; k < ures.Length; k++)
@@ -625,19 +625,19 @@ public partial class ShopCart_UpdateShopCar : System.Web.UI.Page
                             }
                             else
                             {
-                                price = Dal.LinPrice;
+                                price = proModel.LinPrice;
                             }
                         }
                     }
                     else
                     {
-                        price = Dal.LinPrice;
+                        price = proModel.LinPrice;
                     }
                 }
             }
             else
             {
-                price = Dal.LinPrice;
+                price = proModel.LinPrice;
             }
         }
 
@@ -653,39 +653,39 @@ public partial class ShopCart_UpdateShopCar : System.Web.UI.Page
     /// <returns></returns>
     private double GetUserShiPrice(string pid)
     {
-        M_UserProduct Dal = this.ubll.GetproductByid(DataConverter.CLng(pid));
+        M_UserProduct proModel = this.ubll.GetproductByid(DataConverter.CLng(pid));
         double price = 0;
-        if (Dal != null && Dal.ID > 0)
+        if (proModel != null && proModel.ID > 0)
         {
-            string[] r = Dal.FestPeriod.Split('|');
-            price = DataConverter.CDouble(Dal.LinPrice);
+            string[] r = proModel.FestPeriod.Split('|');
+            price = DataConverter.CDouble(proModel.LinPrice);
             if (r != null && r.Length > 1)
             {
                 //如果处于优惠时段
-                if (DataConverter.CDate(r[0]) <= DateTime.Now && DataConverter.CDate(r[1]) >= DateTime.Now && Dal.FestlPrice > 0)
+                if (DataConverter.CDate(r[0]) <= DateTime.Now && DataConverter.CDate(r[1]) >= DateTime.Now && proModel.FestlPrice > 0)
                 {
-                    price = Dal.FestlPrice;
+                    price = proModel.FestlPrice;
                 }
                 else//判断是否符合预订的优惠方式
                 {
                     DateTime now = DateTime.Now;
-                    if (now.AddDays(Dal.bookDay) >= DataConverter.CDate(r[0]))
+                    if (now.AddDays(proModel.bookDay) >= DataConverter.CDate(r[0]))
                     {
-                        if (DateTime.Now.AddDays(Dal.bookDay) <= DataConverter.CDate(r[1]) && Dal.BookPrice > 0)
+                        if (DateTime.Now.AddDays(proModel.bookDay) <= DataConverter.CDate(r[1]) && proModel.BookPrice > 0)
                         {
-                            price = Dal.BookPrice;
+                            price = proModel.BookPrice;
                             return price;
                         }
                     }
-                    if (!string.IsNullOrEmpty(Dal.UserPrice) && this.buser.CheckLogin())
+                    if (!string.IsNullOrEmpty(proModel.UserPrice) && this.buser.CheckLogin())
                     {
-                        if (Dal.UserType == 0 && DataConverter.CDouble(Dal.UserPrice) > 0)
+                        if (proModel.UserType == 0 && DataConverter.CDouble(proModel.UserPrice) > 0)
                         {
-                            price = DataConverter.CDouble(Dal.UserPrice);
+                            price = DataConverter.CDouble(proModel.UserPrice);
                         }
                         else
                         {
-                            string[] ures = Dal.UserPrice.Split(',');
+                            string[] ures = proModel.UserPrice.Split(',');
                             if (ures != null && ures.Length > 0)
                             {
                                 for (int k = 0; k < ures.Length; k++)
@@ -705,19 +705,19 @@ public partial class ShopCart_UpdateShopCar : System.Web.UI.Page
                             }
                             else
                             {
-                                price = DataConverter.CDouble(Dal.LinPrice);
+                                price = DataConverter.CDouble(proModel.LinPrice);
                             }
                         }
                     }
                     else
                     {
-                        price = DataConverter.CDouble(Dal.LinPrice);
+                        price = DataConverter.CDouble(proModel.LinPrice);
                     }
                 }
             }
             else
             {
-                price = DataConverter.CDouble(Dal.LinPrice);
+                price = DataConverter.CDouble(proModel.LinPrice);
             }
         }
 

@@ -11,7 +11,7 @@ namespace EvreTix.BLL
         /// <summary>
         /// 编号为 cartno（Shopby Cookie 的 OrderNo）的购物车
         /// </summary>
-        public DataTable FondCartno(string cartno)
+        public DataTable FindCartno(string cartno)
         {
             return SqlHelper.Select("UserCart", "Cartid", cartno);
         }
