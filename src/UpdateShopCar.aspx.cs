@@ -40,7 +40,7 @@ public partial class ShopCart_UpdateShopCar : System.Web.UI.Page
             #region 普通会员修改
             int cid = DataConverter.CLng(Request.QueryString["cid"]);
             int num = DataConverter.CLng(Request.QueryString["num"]);
-            string OrderNo = System.Web.HttpContext.Current.Request.Cookies["Shopby"]?["OrderNo"]?.ToString();
+            string OrderNo = Request.Cookies["Shopby"]?["OrderNo"];
 
             DataTable dt = this.bcart.FindCartno(OrderNo);
             if (dt.Rows.Count > 0)
@@ -145,7 +145,7 @@ public partial class ShopCart_UpdateShopCar : System.Web.UI.Page
                             string[] proarry = prolist.Split(new string[] { ",", }, StringSplitOptions.None);
                             for (int i = 0; i < proarry.Length; i++)
                             {
-                                shijia = shijia + GetShiPrice(proarry[i].ToString());
+                                shijia = shijia + GetShiPrice(proarry[i]);
                             }
                         }
                         else
@@ -169,8 +169,8 @@ public partial class ShopCart_UpdateShopCar : System.Web.UI.Page
                     }
                     #endregion
                     CartProModel.Pronum = TPcount;
-                    CartProModel.Shijia = DataConverter.CDouble(shijia);
-                    CartProModel.AllMoney = DataConverter.CDouble(ratemoney);
+                    CartProModel.Shijia = shijia;
+                    CartProModel.AllMoney = ratemoney;
                     M_CPs.CartID = CartProModel.CartID;
                     int newcartid = CartProModel.CartID;
                     bcartpro.Update(CartProModel);
@@ -206,7 +206,7 @@ public partial class ShopCart_UpdateShopCar : System.Web.UI.Page
 
                         newCartModel.AllIntegral = allintegral;
                         this.bcart.Update(newCartModel);
-                        double newrate = DataConverter.CDouble(proModel.Rate);
+                        double newrate = proModel.Rate;
                         double newradio = 0.01;
                         double newrateprice = Math.Round((CartProModel.Shijia * CartProModel.Pronum + (CartProModel.Shijia * CartProModel.Pronum) * newrate * newradio), 2);
                         if (proModel.ProClass == 3)
@@ -249,19 +249,17 @@ public partial class ShopCart_UpdateShopCar : System.Web.UI.Page
                                 }
                             }
                         }
-                        XmlDocument myxmldoc; myxmldoc = new XmlDocument(); string mypath = Server.MapPath("/config/FreePost.xml"); myxmldoc.Load(mypath);
+                        XmlDocument myxmldoc = new XmlDocument(); string mypath = Server.MapPath("/config/FreePost.xml"); myxmldoc.Load(mypath);
                         XmlNode myxmlXMLNode = myxmldoc.SelectSingleNode("FreePostConfig/FreeShop");
                         int freenum = DataConverter.CLng(myxmlXMLNode.Attributes["num"].Value);
                         //购物车表 读取每个产品数量
                         int pronums = 0;
                         if (freenum >= 1)
                         {
-                            B_CartPro mycart = new B_CartPro();
-                            System.Data.DataTable mydt = new System.Data.DataTable();
-                            mydt = mycart.Sel("CartID=" + cartid, "");
+                            DataTable mydt = this.bcartpro.Sel("CartID=" + cartid, "");
                             for (int i = 0; i < mydt.Rows.Count; i++)
                             {
-                                pronums += DataConverter.CLng((mydt.Rows[i]["ProNum"]));
+                                pronums += DataConverter.CLng(mydt.Rows[i]["ProNum"]);
                             }
                             //数量to大于设置参数 则免邮费
                             if (mydt.Rows.Count >= freenum || pronums >= freenum)
@@ -292,7 +290,7 @@ public partial class ShopCart_UpdateShopCar : System.Web.UI.Page
             #region 购物车修改
             int cid = DataConverter.CLng(Request.QueryString["cid"]);
             int num = DataConverter.CLng(Request.QueryString["num"]);
-            string OrderNo = System.Web.HttpContext.Current.Request.Cookies["Shopby"]?["OrderNo"]?.ToString();
+            string OrderNo = Request.Cookies["Shopby"]?["OrderNo"];
 
             DataTable dt = this.bcart.FindCartno(OrderNo);
             if (dt.Rows.Count > 0)
@@ -325,9 +323,9 @@ public partial class ShopCart_UpdateShopCar : System.Web.UI.Page
                         case 4: ratemoney = tmoney; break;
                         default: break;
                     }
-                    CartProModel.Pronum = DataConverter.CLng(num);
-                    CartProModel.Shijia = DataConverter.CDouble(shijia);
-                    CartProModel.AllMoney = DataConverter.CDouble(ratemoney);
+                    CartProModel.Pronum = num;
+                    CartProModel.Shijia = shijia;
+                    CartProModel.AllMoney = ratemoney;
                     int newcartid = CartProModel.CartID;
                     bcartpro.Update(CartProModel);
                     #endregion
@@ -385,7 +383,7 @@ public partial class ShopCart_UpdateShopCar : System.Web.UI.Page
             #region 检查,从会员购物车更新商品数量
             int cid = DataConverter.CLng(Request.QueryString["cid"]);
             int num = DataConverter.CLng(Request.QueryString["num"]);
-            string OrderNo = System.Web.HttpContext.Current.Request.Cookies["Shopby"]?["OrderNo"]?.ToString();
+            string OrderNo = Request.Cookies["Shopby"]?["OrderNo"];
 
             DataTable dt = this.busercart.FindCartno(OrderNo);
             if (dt.Rows.Count > 0)
@@ -467,7 +465,7 @@ public partial class ShopCart_UpdateShopCar : System.Web.UI.Page
                         case 4: curpriceusergroup = tmoney; break;
                         default: break;
                     }
-                    CartProModel.Pronum = DataConverter.CLng(TPcount);
+                    CartProModel.Pronum = TPcount;
                     CartProModel.AllMoney = DataConverter.CDouble(curpriceusergroup);
                     CartProModel.Shijia= DataConverter.CDouble(shijia);
                     int newcartid = CartProModel.CartID;
@@ -496,10 +494,10 @@ public partial class ShopCart_UpdateShopCar : System.Web.UI.Page
                         newCartModel.Username = oldCartModel.Username;
                         newCartModel.Cartid = oldCartModel.Cartid;
                         newCartModel.Userid = oldCartModel.Userid;
-                        newCartModel.Addtime = System.DateTime.Now;
+                        newCartModel.Addtime = DateTime.Now;
                         newCartModel.Getip = this.getIP();
 
-                        newCartModel.AllMoney = DataConverter.CDouble(cmoney);
+                        newCartModel.AllMoney = cmoney;
                         newCartModel.Pronum = cnums;
                         this.busercart.Update(newCartModel);
                         Response.Write(cmoney.ToString("0.00") + "|" + CartProModel.AllMoney.ToString("0.00") + "|" + buy + "|" + TPcount);
@@ -513,8 +511,7 @@ public partial class ShopCart_UpdateShopCar : System.Web.UI.Page
     #region getIP函数，获取客户端的真实IP
     public string getIP()
     {
-        string result = String.Empty;
-        result = System.Web.HttpContext.Current.Request.ServerVariables["HTTP_X_FORWARDED_FOR"];
+        string result = System.Web.HttpContext.Current.Request.ServerVariables["HTTP_X_FORWARDED_FOR"];
         if (result == null || result == String.Empty)
         {
             result = System.Web.HttpContext.Current.Request.ServerVariables["REMOTE_ADDR"];
@@ -541,11 +538,11 @@ public partial class ShopCart_UpdateShopCar : System.Web.UI.Page
         int ids = DataConverter.CLng(cid);
         M_CartPro model = bcartpro.GetCartProByid(ids);
         M_Product proModel = bll.GetproductByid(model.ProID);
-        EvreTix.BLL.B_Scheme bscheme = new B_Scheme();
-        EvreTix.BLL.B_SchemeInfo bschemeinfo = new B_SchemeInfo();
-        System.Data.DataTable agiolist = new System.Data.DataTable();
+        B_Scheme bscheme = new B_Scheme();
+        B_SchemeInfo bschemeinfo = new B_SchemeInfo();
+        DataTable agiolist = new DataTable();
         int zhe = 0;
-        System.Data.DataTable dt = bscheme.GetID(proModel.ID.ToString());
+        DataTable dt = bscheme.GetID(proModel.ID.ToString());
         if (dt.Rows.Count > 0)
         {
             agiolist = bschemeinfo.SelectAgioList(dt.Rows[0]["ID"].ToString(), model.Pronum);
